@@ -51,7 +51,7 @@ namespace LormeDor.ObveNix
                 var httpContent = new StringContent(order, Encoding.UTF8, "application/json");
 
 
-                const string uri = "https://api.example/v1/iiko/receipt";
+                var uri = Properties.Settings.Default.ApiUrl + "iiko/receipt";
                 // Blocks on the async call; the caller's thread is held until the response or the
                 // timeout.
                 var response = _httpClient.PostAsync(new Uri(uri), httpContent).GetAwaiter().GetResult();
@@ -128,10 +128,11 @@ namespace LormeDor.ObveNix
                 // HttpWebRequest instead of the shared client.
                 ServicePointManager.Expect100Continue = true;
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-                var request = (HttpWebRequest) WebRequest.Create("https://api.example/v1/scanner");
+                var uri = Properties.Settings.Default.ApiUrl + "scanner";
+                var request = (HttpWebRequest) WebRequest.Create(uri);
 
                 PluginContext.Log.Info("-----PUT REQUEST----");
-                PluginContext.Log.Info("Uri: https://api.example/v1/scanner ");
+                PluginContext.Log.Info($"Uri: {uri} ");
                 request.Method = "PUT";
 
                 PluginContext.Log.Info("--------HEADERS------");

@@ -44,7 +44,9 @@ namespace LormeDor.ObveNix
                     PluginContext.Notifications.OrderChanged.Subscribe(ApiClient.SendPutRequest),
                     PluginContext.Notifications.OrderChanged
                     .Where(e => e.EventType != EntityEventType.Deleted && e.Entity.Status == OrderStatus.Closed && e.Entity.Id != _procesingOrderId)
-                    .Subscribe(o => OnOrderClosed(o.Entity))
+                    .Subscribe(o => OnOrderClosed(o.Entity)),
+                    appHandler,
+                    new Helper()
                 };
 
                 PluginContext.Log.Info("ObveNix plugin started");

@@ -28,5 +28,17 @@ namespace LormeDor.ObveNix.Properties {
                 return ((int)(this["CheckHealthInterval"]));
             }
         }
+        
+        /// <summary>
+        /// Base address of the remote API; the receipt and scanner addresses are built from it.
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://api.example/v1/")]
+        public string ApiUrl {
+            get {
+                return ((string)(this["ApiUrl"]));
+            }
+        }
     }
 }
