@@ -29,9 +29,10 @@ namespace ApiServer
 
         public static void Main(string[] args)
         {
-            using (new ApiServer(args.Length > 0 ? args[0] : DefaultPrefix))
+            var prefix = args.Length > 0 ? args[0] : DefaultPrefix;
+            using (new ApiServer(prefix))
             {
-                Console.WriteLine($"Listening on {(args.Length > 0 ? args[0] : DefaultPrefix)}");
+                Console.WriteLine($"Listening on {prefix}");
                 Thread.Sleep(Timeout.Infinite);
             }
         }
