@@ -160,8 +160,9 @@ namespace LormeDor.ObveNix
                 PluginContext.Log.Info("---------------------");
                 // Non-2xx replies throw WebException, which the handler below logs with the
                 // server's response body.
-                var response = (HttpWebResponse) request.GetResponse();
-                var responseString = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                using var response = (HttpWebResponse) request.GetResponse();
+                using var reader = new StreamReader(response.GetResponseStream());
+                var responseString = reader.ReadToEnd();
 
                 PluginContext.Log.Info("-------RESPONSE------");
                 PluginContext.Log.Info("OK");
@@ -172,7 +173,9 @@ namespace LormeDor.ObveNix
                 PluginContext.Log.Error($"{webException.Message}");
                 if (webException.Response != null)
                 {
-                    var responseString = new StreamReader(webException.Response.GetResponseStream()).ReadToEnd();
+                    using var response = webException.Response;
+                    using var reader = new StreamReader(response.GetResponseStream());
+                    var responseString = reader.ReadToEnd();
                     PluginContext.Log.Info("-------EX RESPONSE------");
                     PluginContext.Log.Info($"{responseString}");
                     PluginContext.Log.Info("---------------------");
