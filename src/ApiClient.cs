@@ -160,7 +160,7 @@ namespace LormeDor.ObveNix
                 PluginContext.Log.Info("---------------------");
                 // Non-2xx replies throw WebException, which the handler below logs with the
                 // server's response body.
-                using var response = (HttpWebResponse) request.GetResponse();
+                using var response = request.GetResponse();
                 using var reader = new StreamReader(response.GetResponseStream());
                 var responseString = reader.ReadToEnd();
 

@@ -109,7 +109,6 @@ namespace LormeDor.ObveNix
                 // cheque settings stay as they were.
                 var qrcode = JsonConvert.DeserializeObject<QRCode>(qr);
 
-                var currentCheckSettings = context.ChequeAdditionalInfo;
                 var res = vm.ShowYesNoPopup("Печать.", "Нужно ли печатать чек?");
 
                 context.ChequeAdditionalInfo = new ChequeAdditionalInfo(res, null, qrcode.Email, string.Empty);

@@ -20,7 +20,7 @@ namespace LormeDor.ObveNix.Dto
             // A client without emails gets "" rather than null, so the email key is still sent,
             // with an empty value.
             this.Email = client.Emails == null || client.Emails.Count < 1 ? "" : client.Emails.First().Value;
-            this.Phone = null;;
+            this.Phone = null;
         }
         public CustomerInfo(IUser user)
         {

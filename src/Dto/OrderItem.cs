@@ -15,8 +15,6 @@ namespace LormeDor.ObveNix.Dto
         public OrderItem(IOrderRootItem item, ComboInformation comboInformation = null)
         {
             this.PositionId = item.Id;
-            IOrderCookingItem orderCookingItem;
-            
 
             switch (item)
             {
@@ -61,11 +59,7 @@ namespace LormeDor.ObveNix.Dto
                     this.Tax = productItem.TaxPercent;
                     
 
-                    orderCookingItem = productItem;
-                    if (orderCookingItem != null)
-                    {
-                        this.Comment = orderCookingItem.Comment?.Comment;
-                    }
+                    this.Comment = productItem.Comment?.Comment;
 
                     break;
 
